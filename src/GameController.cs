@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum GameMode
-{
-	SimpleSurvival,
-	ChaoticSurvival,
-}
+public enum Gender { male, female }
 
 public class GameController : MonoBehaviour 
 {

@@ -17,6 +17,8 @@ public class OceanFloor : MonoBehaviour
 			
 			splashInstance.transform.position = col.transform.position;
 			splashInstance.SetActive(true);
+
+			col.GetComponent<PlayerManager>().PlayerDead();
 		}
 	}
 }

@@ -12,6 +12,9 @@ public class PA_SocialController : MonoBehaviour
         // Kept across scene loads, so the screenshot lookup finds the current death panel again
         // when needed.
         DontDestroyOnLoad(gameObject);
+
+        GameCenterManager.OnAuthFinished += OnAuthFinished;
+        GameCenterManager.init();
     }
 
     public void ShareFB()

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public enum Difficulty { Easy, Medium, Hard, NumDifficulty }
 public enum GameMode   { SimpleSurvival, ChaoticSurvival, NumModes}
-public enum State	   { Main, Settings, NumStates}
+public enum State	   { Main, Settings, Setup, Starting, Playing, Paused, GameOver, NumStates}
 
 public class SettingsManager : MonoBehaviour
 {
