@@ -296,6 +296,7 @@ namespace UnityEngine
 		static bool building;
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
+		/// <summary>Keeps the object out of the scene, as a prefab that Instantiate copies.</summary>
 		public static GameObject Prefab(GameObject go)
 		{
 			go.prefab = true;
@@ -337,6 +338,7 @@ namespace UnityEngine
 				Load();
 		}
 
+		/// <summary>Empties the world and the clock for a test, with a fixed Random seed and no input.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject o in objects.ToArray())
