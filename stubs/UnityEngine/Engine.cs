@@ -265,7 +265,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float timeScale = 1;
-		public static float deltaTime => Engine.fixedStep ? 0.02f : 0.02f * timeScale;
+		public static float deltaTime => Engine.fixedStep ? (float)Engine.FrameTime : (float)Engine.FrameTime * timeScale;
 	}
 
 	/// <summary>
@@ -276,6 +276,8 @@ namespace UnityEngine
 		public static Action<int> SceneBuilder;
 		/// <summary>Called each physics step, for the host to deliver the contacts.</summary>
 		public static Action Contacts;
+		/// <summary>The length of a frame, which is also the physics step.</summary>
+		internal const double FrameTime = 0.02;
 
 		internal class Routine
 		{
@@ -305,14 +307,14 @@ namespace UnityEngine
 
 		public static void Run(double seconds)
 		{
-			for (int i = (int)Math.Round(seconds / 0.02); i > 0; i--)
+			for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--)
 				Frame();
 		}
 
 		public static void Frame()
 		{
 			frame++;
-			now += 0.02 * Time.timeScale;
+			now += FrameTime * Time.timeScale;
 			Each(b => !b.started, b =>
 			{
 				b.started = true;
@@ -324,7 +326,7 @@ namespace UnityEngine
 				Each(b => b.started, b => Call(b, "FixedUpdate"));
 				foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
 					if (!r.isKinematic)
-						r.transform.position += r.velocity * 0.02f;
+						r.transform.position += r.velocity * (float)FrameTime;
 				Contacts?.Invoke();
 				fixedStep = false;
 			}

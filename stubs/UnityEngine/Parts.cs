@@ -118,7 +118,7 @@ namespace UnityEngine
 		public bool isKinematic;
 		public float mass = 1;
 
-		public void AddForce(Vector3 force) => velocity += force * (0.02f / mass);
+		public void AddForce(Vector3 force) => velocity += force * ((float)Engine.FrameTime / mass);
 	}
 
 	public class Collider : Component
