@@ -7,9 +7,6 @@ using Object = UnityEngine.Object;
 
 public class ArenaTests : GameTest
 {
-	/// <summary>A game whose arena of ten lacks one cannon: it stays in Setup, with no countdown or waves.</summary>
-	public static GameController QuietGame() => Play(null, g => Object.DestroyImmediate(g.tenGroup.transform.GetChild(g.tenGroup.transform.childCount - 1).gameObject));
-
 	[Fact]
 	public void SetupKeepsOneArenaAndPairsEveryCannonWithItsMirror()
 	{
@@ -131,7 +128,7 @@ public class CannonTests : GameTest
 	[Fact]
 	public void PairFiresAcrossThePartnerCatchesAndThePlayerStopsABall()
 	{
-		GameController game = ArenaTests.QuietGame();
+		GameController game = QuietGame();
 		WallGenerator[] cannons = Object.FindObjectsOfType<WallGenerator>();
 		WallGenerator north = cannons.First(w => w.transform.position == new Vector3(0.5f, 0, 6));
 		WallGenerator south = cannons.First(w => w.transform.position == new Vector3(0.5f, 0, -6));
@@ -181,7 +178,7 @@ public class FloorTests : GameTest
 	[Fact]
 	public void TileUnderThePlayerBreaksInStagesAndMends()
 	{
-		GameController game = ArenaTests.QuietGame();
+		GameController game = QuietGame();
 		Collider player = game.maleCharacter.GetComponent<Collider>();
 		FloorTile[] tiles = Object.FindObjectsOfType<FloorTile>();
 		Array.ForEach(tiles, t => t.Breaking = true);

@@ -54,6 +54,9 @@ public abstract class GameTest
 		return game;
 	}
 
+	/// <summary>A game whose arena of ten lacks one cannon: it stays in Setup, with no countdown or waves.</summary>
+	protected static GameController QuietGame() => Play(null, g => Object.DestroyImmediate(g.tenGroup.transform.GetChild(g.tenGroup.transform.childCount - 1).gameObject));
+
 	/// <summary>Runs the countdown; returns the player that it spawns.</summary>
 	protected static GameObject Spawn(GameController game)
 	{
