@@ -347,6 +347,11 @@ public class GameController : MonoBehaviour
 				swg = _verticalPairs[UnityEngine.Random.Range(0, _verticalPairs.Count)];
 			}
 
+			// A pair that failed to fire stays in its direction's list, so it may come up again.
+			if( _usedWall.Contains(swg) )
+			{
+				continue;
+			}
 
 			if( swg.Pulse() )
 			{

@@ -29,6 +29,8 @@ public class PA_SocialController : MonoBehaviour
 
     public IEnumerator PostTwitterSC()
     {
+        HideDeathPanel();
+
         // ReadPixels must run after rendering finishes in the frame, hence waiting for end of
         // frame.
         yield return new WaitForEndOfFrame();
@@ -45,6 +47,8 @@ public class PA_SocialController : MonoBehaviour
 
     private IEnumerator PostFBScreenshot()
     {
+        HideDeathPanel();
+
         yield return new WaitForEndOfFrame();
 
         Texture2D tex = getScreenShot();
@@ -70,7 +74,7 @@ public class PA_SocialController : MonoBehaviour
         return s;
     }
 
-    private Texture2D getScreenShot()
+    private void HideDeathPanel()
     {
         if( deathPanel == null )
         {
@@ -79,10 +83,14 @@ public class PA_SocialController : MonoBehaviour
 
         if( deathPanel != null )
         {
-            // The death panel is hidden while capturing so the shared image shows the arena.
+            // The death panel is hidden before the frame is drawn so the shared image shows the
+            // arena; getScreenShot shows it again.
             deathPanel.SetActive(false);
         }
+    }
 
+    private Texture2D getScreenShot()
+    {
         int width = Screen.width;
         int height = Screen.height;
         // The image is sized to the full screen with no alpha channel.

@@ -230,9 +230,9 @@ public class PlayerControl : MonoBehaviour
 		rtrn.x = dir.x;
 		rtrn.z = dir.y;
 
-		// Any tilt away from the calibration gives full speed. Unity returns zero when normalizing
-		// a near-zero vector, so a level device stands still.
-		return rtrn.normalized;
+		// Any tilt of more than 0.05 g away from the calibration gives full speed. Less, such as
+		// sensor noise, stands still.
+		return rtrn.magnitude > 0.05f ? rtrn.normalized : Vector3.zero;
 	}
 
 	/// <summary>

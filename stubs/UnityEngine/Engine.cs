@@ -290,6 +290,7 @@ namespace UnityEngine
 		}
 
 		internal static List<GameObject> objects = new List<GameObject>();
+		internal static List<GameObject> screen = new List<GameObject>();
 		internal static List<Routine> routines = new List<Routine>(), invokes = new List<Routine>();
 		internal static double now;
 		internal static bool fixedStep;
@@ -335,6 +336,8 @@ namespace UnityEngine
 			foreach (Routine r in invokes.ToArray())
 				if (r.until <= now + 1e-6 && invokes.Remove(r) && !r.owner.destroyed)
 					Call(r.owner, r.method);
+			// The frame is drawn: what is shown now is what ReadPixels reads at the end of the frame.
+			screen = objects.FindAll(o => o.inScene && o.activeInHierarchy);
 			Resume(true);
 			if (pendingLevel >= 0)
 				Load();

@@ -189,10 +189,11 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>With no renderer, the pixels read from the screen stay blank.</summary>
+	/// <summary>With no renderer, the pixels read from the screen are the objects that the frame shows.</summary>
 	public class Texture2D : Object
 	{
 		public int width, height;
+		public List<GameObject> shows;
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
@@ -200,7 +201,7 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void ReadPixels(Rect source, int destX, int destY) => shows = Engine.screen;
 		public void Apply() { }
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -91,6 +92,17 @@ public class WaveTests : GameTest
 		}
 		Assert.Equal(Enumerable.Range(0, 24).Select(i => Math.Min(3 * (i / 3 + 1), 22)), fired);
 		Assert.Equal(Enumerable.Range(0, 24).Select(i => Math.Max(3 - 0.25f * ((i + 1) / 3), 2)), delays);
+
+		// With a warning on the north and south cannons only, their balls are still out at the next wave,
+		// so those pairs fail to fire while the others reach their cap: each pair is still used once a
+		// wave at most.
+		Array.ForEach(Object.FindObjectsOfType<WallGenerator>(), w => w.WarningDelay = Math.Abs(w.transform.position.z) == 7 ? 2 : 0);
+		List<DangerPair> pairs = (List<DangerPair>)typeof(GameController).GetField("_pairs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+		for (int wave = 0; wave < 10; wave++)
+		{
+			Engine.Run(game.TimeDelay);
+			Assert.Equal(24, pairs.Count);
+		}
 	}
 
 	[Fact]

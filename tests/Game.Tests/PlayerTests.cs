@@ -53,6 +53,10 @@ public class MovementTests : GameTest
 		GameObject player = Spawn(game);
 		Engine.Run(0.5);
 		Assert.Equal(new Vector3(0, 1, 0), player.transform.position);
+		// Sensor noise at the calibrated tilt.
+		Input.acceleration = new Vector3(0.01f, 0.49f, 0);
+		Engine.Run(0.5);
+		Assert.Equal(new Vector3(0, 1, 0), player.transform.position);
 		Input.acceleration = new Vector3(0.3f, 0.5f, 0);
 		Engine.Run(0.5);
 		Assert.True(player.transform.position.x > 0.2f && player.transform.position.z == 0);

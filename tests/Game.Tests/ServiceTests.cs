@@ -28,6 +28,7 @@ public class ShareTests : GameTest
 		Assert.Equal("I survived for " + game.scoreText.text + " on Easy Survival!! Beat that!!", AndroidSocialGate.LastMessage);
 		Assert.Equal(("Twitter", "twi", 800, 480), (AndroidSocialGate.LastCaption, AndroidSocialGate.LastPackage, AndroidSocialGate.LastImage.width, AndroidSocialGate.LastImage.height));
 		Assert.Equal(1, watch.hidden);
+		Assert.DoesNotContain(game.deathPanel, AndroidSocialGate.LastImage.shows);
 		Assert.True(game.deathPanel.activeSelf);
 
 		social.ShareFB();
