@@ -43,7 +43,7 @@ namespace UnityEngine
 		{
 			List<T> found = new List<T>();
 			foreach (GameObject o in Engine.objects)
-				if (o.inScene && o.activeInHierarchy)
+				if (o.activeInScene)
 					foreach (Component c in o.components)
 						if (c is T t)
 							found.Add(t);
@@ -82,6 +82,7 @@ namespace UnityEngine
 		public bool activeSelf => active;
 		internal bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 		internal bool inScene => !destroyed && (transform.parent is null ? !prefab : transform.parent.gameObject.inScene);
+		internal bool activeInScene => inScene && activeInHierarchy;
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
@@ -123,7 +124,7 @@ namespace UnityEngine
 						Engine.Call(c, methodName, value);
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.Find(o => o.tag == tag && o.inScene && o.activeInHierarchy);
+		public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.Find(o => o.tag == tag && o.activeInScene);
 
 		internal T Attach<T>(T c) where T : Component
 		{
@@ -336,10 +337,10 @@ namespace UnityEngine
 			foreach (Routine r in invokes.ToArray())
 				if (r.until <= now + 1e-6 && invokes.Remove(r) && !r.owner.destroyed)
 					Call(r.owner, r.method);
-			// The frame is drawn: what is shown now is what ReadPixels reads at the end of the frame,
+			// The frame is drawn: what is activeInScene now is what ReadPixels reads at the end of the frame,
 			// so it is kept only when a routine waits for that.
 			if (routines.Exists(r => r.endOfFrame))
-				screen = objects.FindAll(o => o.inScene && o.activeInHierarchy);
+				screen = objects.FindAll(o => o.activeInScene);
 			Resume(true);
 			if (pendingLevel >= 0)
 				Load();
@@ -420,7 +421,7 @@ namespace UnityEngine
 		{
 			if (building)
 				return;
-			bool active = go.inScene && go.activeInHierarchy;
+			bool active = go.activeInScene;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (active && c is MonoBehaviour && !c.awake)
