@@ -337,7 +337,7 @@ namespace UnityEngine
 			foreach (Routine r in invokes.ToArray())
 				if (r.until <= now + 1e-6 && invokes.Remove(r) && !r.owner.destroyed)
 					Call(r.owner, r.method);
-			// The frame is drawn: what is activeInScene now is what ReadPixels reads at the end of the frame,
+			// The frame is drawn: what is shown now is what ReadPixels reads at the end of the frame,
 			// so it is kept only when a routine waits for that.
 			if (routines.Exists(r => r.endOfFrame))
 				screen = objects.FindAll(o => o.activeInScene);
