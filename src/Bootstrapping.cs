@@ -13,9 +13,9 @@ public class Bootstrapping : MonoBehaviour {
 		// Missing keys read as 0, so defaults are written only once.
 		if (PlayerPrefs.GetInt("FirstRun") == 0)
 		{
-			PlayerPrefs.SetInt("GameMode", 1);
-			PlayerPrefs.SetInt("GameDiff", 2);
-			PlayerPrefs.SetInt("Controls", 2);
+			PlayerPrefs.SetInt("GameMode", (int)GameMode.ChaoticSurvival);
+			PlayerPrefs.SetInt("GameDiff", (int)Difficulty.Hard);
+			PlayerPrefs.SetInt("Controls", (int)ControlType.Accelerometer);
 			PlayerPrefs.SetInt("FirstRun", 1);
 		}
 	}

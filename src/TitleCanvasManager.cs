@@ -20,7 +20,7 @@ public class TitleCanvasManager : MonoBehaviour
 
 		// A missing key reads as 0 and shows the male character. Any other value shows the female
 		// one.
-		if(PlayerPrefs.GetInt("player_sex") == 0)
+		if(PlayerPrefs.GetInt("player_sex") == (int)Gender.male)
 		{
 		    malePlayer.SetActive(true);
 			femalePlayer.SetActive(false);
