@@ -133,7 +133,7 @@ public class GameController : MonoBehaviour
 	protected void Start () 
 	{
 		// Camera height grows one unit per arena size step: size 8 gives 11, size 12 gives 15.
-		Camera.main.transform.position = new Vector3(0.0f, ((float)(9 + (_arenaSize - 6))), 0.0f);
+		Camera.main.transform.position = new Vector3(0.0f, 9 + (_arenaSize - 6), 0.0f);
 		AdManager.HideTitleBanner();
 		StartCoroutine(SetupArena());
 	}

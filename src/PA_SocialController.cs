@@ -62,12 +62,7 @@ public class PA_SocialController : MonoBehaviour
 
     private string GetText()
     {
-        string s = string.Empty;
-
-        string diff = SettingsManager._diffPrefix;
-        string mode = SettingsManager._modePrefix;
-
-        s = string.Format("I survived for {0} on {1} {2}!! Beat that!!", scoreText, diff, mode);
+        string s = string.Format("I survived for {0} on {1} {2}!! Beat that!!", scoreText, SettingsManager._diffPrefix, SettingsManager._modePrefix);
 
         Debug.Log(s);
 
