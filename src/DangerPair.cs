@@ -7,21 +7,21 @@ public class DangerPair
     private int _activeIndex;
 
 
-    public DangerPair(WallGenerator swg_one, WallGenerator swg_two)
+    public DangerPair(WallGenerator first, WallGenerator second)
     {
         gens = new WallGenerator[2];
-        gens[0] = swg_one;
-        gens[1] = swg_two;
+        gens[0] = first;
+        gens[1] = second;
 
         RandomIndex();
     }
 
-    public DangerPair(GameObject swg_one, GameObject swg_two)
+    public DangerPair(GameObject first, GameObject second)
     {
         gens = new WallGenerator[2];
 
-        gens[0] = swg_one.GetComponent<WallGenerator>();
-        gens[1] = swg_two.GetComponent<WallGenerator>();
+        gens[0] = first.GetComponent<WallGenerator>();
+        gens[1] = second.GetComponent<WallGenerator>();
 
         RandomIndex();
     }

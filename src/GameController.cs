@@ -331,44 +331,44 @@ public class GameController : MonoBehaviour
 		// fail to fire still count as used.
 		while( _usedWall.Count < maxUses && _usedWall.Count < _dangerNum )
 		{
-			DangerPair swg = null;
+			DangerPair pair = null;
 
 			// Once one direction reaches its cap, picks come only from the other direction's list.
 			if( horisWall.Count < maxSameSide && vertWall.Count < maxOppSide )
 			{
-				swg = _pairs[UnityEngine.Random.Range(0, _pairs.Count)];
+				pair = _pairs[UnityEngine.Random.Range(0, _pairs.Count)];
 			}
 			else if( horisWall.Count < maxSameSide )
 			{
-				swg = _horizontalPairs[UnityEngine.Random.Range(0, _horizontalPairs.Count)];
+				pair = _horizontalPairs[UnityEngine.Random.Range(0, _horizontalPairs.Count)];
 			}
 			else
 			{
-				swg = _verticalPairs[UnityEngine.Random.Range(0, _verticalPairs.Count)];
+				pair = _verticalPairs[UnityEngine.Random.Range(0, _verticalPairs.Count)];
 			}
 
 			// A pair that failed to fire stays in its direction's list, so it may come up again.
-			if( _usedWall.Contains(swg) )
+			if( _usedWall.Contains(pair) )
 			{
 				continue;
 			}
 
-			if( swg.Pulse() )
+			if( pair.Pulse() )
 			{
-				if( _horizontalPairs.Contains(swg) )
+				if( _horizontalPairs.Contains(pair) )
 				{
-					_horizontalPairs.Remove(swg);
-					horisWall.Add(swg);
+					_horizontalPairs.Remove(pair);
+					horisWall.Add(pair);
 				}
 				else
 				{
-					_verticalPairs.Remove(swg);
-					vertWall.Add(swg);
+					_verticalPairs.Remove(pair);
+					vertWall.Add(pair);
 				}
 			}
 
-			_pairs.Remove(swg);
-			_usedWall.Add(swg);
+			_pairs.Remove(pair);
+			_usedWall.Add(pair);
 		}
 
 		// Return wall pairs to proper list

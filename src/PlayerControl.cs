@@ -151,12 +151,12 @@ public class PlayerControl : MonoBehaviour
 				// Pixel offset from the touch start. Beyond one pixel it becomes a unit vector, so
 				// any real drag means full speed, and the stick is drawn at most JoyStickDisp
 				// pixels from the base.
-				Vector3 JSoffset1 = (Vector3)touch.position - touchStart;
-				if (JSoffset1.magnitude > 1)
-					JSoffset1.Normalize();
-				joystickStick.rectTransform.position = joystickBase.rectTransform.position + JSoffset1 * JoyStickDisp;
+				Vector3 offset = (Vector3)touch.position - touchStart;
+				if (offset.magnitude > 1)
+					offset.Normalize();
+				joystickStick.rectTransform.position = joystickBase.rectTransform.position + offset * JoyStickDisp;
 				// Screen x/y become world x/z on the ground plane.
-				return new Vector3(JSoffset1.x, 0, JSoffset1.y);
+				return new Vector3(offset.x, 0, offset.y);
 		}
 		return Vector3.zero;
 	}
